@@ -20,10 +20,7 @@ public class NewRecord : MonoBehaviour {
 	private int afterRank;
 	private int afterScore;
 	private float playTime;
-	/// <summary>
-	/// Starts true, so the count-up runs from the first frame before StartAni.
-	/// </summary>
-	private bool isRankAni = true;
+	private bool isRankAni = false;
 
 	public void SetBestInfo(JsonData item){
 
