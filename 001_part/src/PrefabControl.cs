@@ -12,7 +12,6 @@ public class PrefabControl {
 		GameObject obj = Make (parent, name, typeof(Level), typeof(BoxCollider2D));
 		GameObject trap = Make (obj.transform, "TrapCol", typeof(Rigidbody2D), typeof(BoxCollider2D));
 		trap.transform.localPosition = new Vector3 (5, -2, 0);
-		trap.GetComponent<Rigidbody2D> ().gravityScale = 0;
 		Make (obj.transform, "Bonus", typeof(BoxCollider2D)).transform.localPosition = new Vector3 (7, 0, 0);
 		return obj;
 	}
