@@ -147,7 +147,7 @@ public class GameScene {
 	/// <summary>
 	/// The nearest live object of that name ahead of the player, one with a collider left.
 	/// </summary>
-	public Transform Ahead(string name){
+	private Transform Ahead(string name){
 		
 		float x = player.transform.position.x;
 		return fieldTr.GetComponentsInChildren<Transform> ()

@@ -1,12 +1,19 @@
 // Stand-in for the Unity engine's built-in components and assets (Camera, Rigidbody2D, colliders,
 // renderers, particles, Animator, audio, Resources): only the members the game's scripts call,
 // written from those calls. No body moves by itself and nothing collides: the host hands contacts in.
+using System.Linq;
+
 namespace UnityEngine {
 
 	public class Camera : Component {
 
 		public float orthographicSize = 5;
-		public static Camera main { get { return Engine.First<Camera> (); } }
+		/// <summary>
+		/// The first camera made that still lives.
+		/// </summary>
+		public static Camera main {
+			get { return Engine.objects.Select (obj => obj.GetComponent<Camera> ()).FirstOrDefault (com => com); }
+		}
 	}
 
 	public enum RigidbodyConstraints2D {

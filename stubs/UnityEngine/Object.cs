@@ -31,7 +31,7 @@ namespace UnityEngine {
 		public static void Destroy (Object obj, float t = 0){
 
 			if (t > 0) {
-				Engine.DestroyLater (obj, t);
+				Engine.StartCoroutine (obj, Engine.DestroyAfter (obj, t));
 			} else if (obj is GameObject) {
 				Transform tr = ((GameObject)obj).transform;
 				tr.SetParent (null);
@@ -178,10 +178,14 @@ namespace UnityEngine {
 
 		internal static List<GameObject> objects = new List<GameObject> ();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour> ();
-		private static List<KeyValuePair<double, IEnumerator>> routines = new List<KeyValuePair<double, IEnumerator>> ();
-		private static Dictionary<IEnumerator, MonoBehaviour> owners = new Dictionary<IEnumerator, MonoBehaviour> ();
-		private static List<KeyValuePair<double, Object>> doomed = new List<KeyValuePair<double, Object>> ();
+		private static List<Routine> routines = new List<Routine> ();
 		private static double time;
+
+		private class Routine {
+			public Object owner;
+			public IEnumerator body;
+			public double wake;
+		}
 
 		public static void Clear (){
 
@@ -189,8 +193,6 @@ namespace UnityEngine {
 			objects.Clear ();
 			behaviours.Clear ();
 			routines.Clear ();
-			owners.Clear ();
-			doomed.Clear ();
 			time = 0;
 			Time.timeScale = 1;
 		}
@@ -203,25 +205,19 @@ namespace UnityEngine {
 				MonoBehaviour next;
 				while ((next = behaviours.Find (com => !com.started && com.gameObject.activeInHierarchy)) != null) {
 					next.started = true;
-					IEnumerator routine = Call (next, "Start") as IEnumerator;
-					if (routine != null) {
-						StartCoroutine (next, routine);
+					IEnumerator body = Call (next, "Start") as IEnumerator;
+					if (body != null) {
+						StartCoroutine (next, body);
 					}
 				}
 				Broadcast ("FixedUpdate");
 				Broadcast ("Update");
-				foreach (KeyValuePair<double, IEnumerator> routine in routines.ToArray ()) {
-					if (routine.Key <= time + 1e-6) {
+				foreach (Routine routine in routines.ToArray ()) {
+					if (routine.wake <= time + 1e-6) {
 						routines.Remove (routine);
-						if (owners [routine.Value]) {
-							Resume (routine.Value);
+						if (routine.owner) {
+							Resume (routine);
 						}
-					}
-				}
-				foreach (KeyValuePair<double, Object> obj in doomed.ToArray ()) {
-					if (obj.Key <= time + 1e-6) {
-						doomed.Remove (obj);
-						Object.Destroy (obj.Value);
 					}
 				}
 			}
@@ -234,16 +230,16 @@ namespace UnityEngine {
 			}
 			return method.Invoke (com, BindingFlags.DoNotWrapExceptions, null, method.GetParameters ().Length == 0 ? null : args, null);
 		}
-		internal static void StartCoroutine (MonoBehaviour owner, IEnumerator routine){
+		/// <summary>
+		/// Runs the routine to its first yield, then on while its owner lives.
+		/// </summary>
+		internal static void StartCoroutine (Object owner, IEnumerator body){
+			Resume (new Routine { owner = owner, body = body });
+		}
+		internal static IEnumerator DestroyAfter (Object obj, float t){
 
-			owners [routine] = owner;
-			Resume (routine);
-		}
-		internal static void DestroyLater (Object obj, float t){
-			doomed.Add (new KeyValuePair<double, Object> (time + t, obj));
-		}
-		internal static T First<T> () where T : Component {
-			return objects.Select (obj => obj.GetComponent<T> ()).FirstOrDefault (com => com);
+			yield return new WaitForSeconds (t);
+			Object.Destroy (obj);
 		}
 		private static void Broadcast (string methodName){
 
@@ -253,13 +249,12 @@ namespace UnityEngine {
 				}
 			}
 		}
-		private static void Resume (IEnumerator routine){
+		private static void Resume (Routine routine){
 
-			if (routine.MoveNext ()) {
-				WaitForSeconds wait = routine.Current as WaitForSeconds;
-				routines.Add (new KeyValuePair<double, IEnumerator> (time + (wait != null ? wait.seconds : Time.deltaTime), routine));
-			} else {
-				owners.Remove (routine);
+			if (routine.body.MoveNext ()) {
+				WaitForSeconds wait = routine.body.Current as WaitForSeconds;
+				routine.wake = time + (wait != null ? wait.seconds : Time.deltaTime);
+				routines.Add (routine);
 			}
 		}
 	}
