@@ -15,7 +15,9 @@ public class Program {
 		System.Console.WriteLine (scene.Status ());
 		string line;
 		while ((line = System.Console.ReadLine ()) != null) {
-			System.Console.WriteLine (scene.Command (line));
+			if (line.Trim ().Length > 0) {
+				System.Console.WriteLine (scene.Command (line));
+			}
 		}
 	}
 }
