@@ -113,15 +113,15 @@ public class GameScene {
 			moveUI.OnClickMove ();
 			break;
 		case "land":
-			return Collide ("Stone");
+			return Touch ("Stone", false);
 		case "board":
-			return Collide ("JumpingGoldBoard");
+			return Touch ("JumpingGoldBoard", false);
 		case "trap":
-			return Collide ("TrapCol");
+			return Touch ("TrapCol", false);
 		case "bonus":
-			return Trigger ("Bonus");
+			return Touch ("Bonus", true);
 		case "item":
-			return Trigger ("ItemCol");
+			return Touch ("ItemCol", true);
 		case "enter":
 			Level level = fieldTr.GetComponentsInChildren<Level> ().LastOrDefault ();
 			level.gameObject.SendMessage ("OnTriggerEnter2D", playerCol);
@@ -145,31 +145,21 @@ public class GameScene {
 		return Status ();
 	}
 	/// <summary>
-	/// The nearest live object of that name ahead of the player, one with a collider left.
+	/// The player touches the nearest live object of that name ahead of it, one with a collider
+	/// left: a trigger, or a collision.
 	/// </summary>
-	private Transform Ahead(string name){
+	private string Touch(string name, bool isTrigger){
 		
 		float x = player.transform.position.x;
-		return fieldTr.GetComponentsInChildren<Transform> ()
-			.Where (tr => tr.name == name && tr.position.x > x && tr.GetComponentInChildren<Collider2D> () != null)
-			.OrderBy (tr => tr.position.x).FirstOrDefault ();
-	}
-	private string Collide(string name){
-		
-		Transform tr = Ahead (name);
+		Transform tr = Named (fieldTr, name).FirstOrDefault (other => other.position.x > x && other.GetComponentInChildren<Collider2D> () != null);
 		if (tr == null) {
 			return "no " + name + " ahead";
 		}
-		player.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D (tr.gameObject));
-		return Status ();
-	}
-	private string Trigger(string name){
-		
-		Transform tr = Ahead (name);
-		if (tr == null) {
-			return "no " + name + " ahead";
+		if (isTrigger) {
+			player.gameObject.SendMessage ("OnTriggerEnter2D", tr.GetComponent<Collider2D> ());
+		} else {
+			player.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D (tr.gameObject));
 		}
-		player.gameObject.SendMessage ("OnTriggerEnter2D", tr.GetComponent<Collider2D> ());
 		return Status ();
 	}
 
@@ -200,8 +190,11 @@ public class GameScene {
 	}
 	private static string List(Transform parent, string name, System.Func<Transform, string> show){
 		
-		return string.Join (" ", parent.GetComponentsInChildren<Transform> ().Where (tr => tr.name == name)
-			.OrderBy (tr => tr.position.x).Select (show));
+		return string.Join (" ", Named (parent, name).Select (show));
+	}
+	private static IEnumerable<Transform> Named(Transform parent, string name){
+		
+		return parent.GetComponentsInChildren<Transform> ().Where (tr => tr.name == name).OrderBy (tr => tr.position.x);
 	}
 	private static string F(float value){
 		
