@@ -145,13 +145,13 @@ public class GameScene {
 		return Status ();
 	}
 	/// <summary>
-	/// The player touches the nearest live object of that name ahead of it, one with a collider
-	/// left: a trigger, or a collision.
+	/// The player touches the nearest live object of that name ahead of it: a trigger, or a
+	/// collision.
 	/// </summary>
 	private string Touch(string name, bool isTrigger){
 		
 		float x = player.transform.position.x;
-		Transform tr = Named (fieldTr, name).FirstOrDefault (other => other.position.x > x && other.GetComponentInChildren<Collider2D> () != null);
+		Transform tr = Named (fieldTr, name).FirstOrDefault (other => other.position.x > x);
 		if (tr == null) {
 			return "no " + name + " ahead";
 		}

@@ -144,7 +144,7 @@ public class GameTests {
 		Do ("tap", "land", "tap", "land");
 		scene.map.MakeItem (30);
 		Do ("item");
-		Assert.Equal (new float[] { 3, 4, 5, 6 }, Xs ("JumpingBoard"));
+		Assert.Equal (new float[] { 3, 4, 5, 6 }, Xs ("JumpingGoldBoard"));
 		for (int i = 0; i < 7; i++) {
 			Do ("frames 45", "tap", "land");
 		}

@@ -271,7 +271,7 @@ public class Map : MonoBehaviour {
 		
 		BoxCollider2D[] obj = stonesTr.GetComponentsInChildren<BoxCollider2D> ();
 		for (int i = 0; i < obj.Length; i++) {
-			if (obj[i].name.Equals ("JumpingBoard")) {
+			if (obj[i].name.Equals ("JumpingGoldBoard")) {
 				PrefabControl.RemoveObject (obj [i].gameObject);
 			}
 		}

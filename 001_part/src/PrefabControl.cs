@@ -21,8 +21,8 @@ public class PrefabControl {
 	}
 	public static GameObject MakeJumpingBoard(Transform parent){
 		
-		GameObject obj = Make (parent, "JumpingGoldBoard", typeof(Rigidbody2D));
-		Make (obj.transform, "JumpingBoard", typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Animator));
+		GameObject obj = Make (parent, "JumpingGoldBoard", typeof(Rigidbody2D), typeof(BoxCollider2D));
+		Make (obj.transform, "JumpingBoard", typeof(SpriteRenderer), typeof(Animator));
 		return obj;
 	}
 	public static GameObject MakeItem(Transform parent){
