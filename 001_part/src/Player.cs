@@ -404,7 +404,8 @@ public class Player : MonoBehaviour {
 		pointLine.SetActive (isUseItem);
 		thisTr.eulerAngles = new Vector3 (0, 0, 0);
 		playerRigidbody2D.constraints = RigidbodyConstraints2D.FreezeRotation;
-		StartCoroutine (ConsumeItem ());
+		StopCoroutine ("ConsumeItem");
+		StartCoroutine ("ConsumeItem");
 	}
 	private  IEnumerator ConsumeItem() {
 		

@@ -159,6 +159,15 @@ namespace UnityEngine {
 		public void StartCoroutine (IEnumerator routine){
 			Engine.StartCoroutine (this, routine);
 		}
+		public void StartCoroutine (string methodName){
+			Engine.StartCoroutine (this, (IEnumerator)Engine.Call (this, methodName), methodName);
+		}
+		/// <summary>
+		/// Stops the routines this behaviour started by that method's name.
+		/// </summary>
+		public void StopCoroutine (string methodName){
+			Engine.StopCoroutine (this, methodName);
+		}
 	}
 
 	public class WaitForSeconds {
@@ -185,6 +194,7 @@ namespace UnityEngine {
 			public Object owner;
 			public IEnumerator body;
 			public double wake;
+			public string name;
 		}
 
 		public static void Clear (){
@@ -213,11 +223,8 @@ namespace UnityEngine {
 				Broadcast ("FixedUpdate");
 				Broadcast ("Update");
 				foreach (Routine routine in routines.ToArray ()) {
-					if (routine.wake <= time + 1e-6) {
-						routines.Remove (routine);
-						if (routine.owner) {
-							Resume (routine);
-						}
+					if (routine.wake <= time + 1e-6 && routines.Remove (routine) && routine.owner) {
+						Resume (routine);
 					}
 				}
 			}
@@ -233,8 +240,11 @@ namespace UnityEngine {
 		/// <summary>
 		/// Runs the routine to its first yield, then on while its owner lives.
 		/// </summary>
-		internal static void StartCoroutine (Object owner, IEnumerator body){
-			Resume (new Routine { owner = owner, body = body });
+		internal static void StartCoroutine (Object owner, IEnumerator body, string name = null){
+			Resume (new Routine { owner = owner, body = body, name = name });
+		}
+		internal static void StopCoroutine (Object owner, string name){
+			routines.RemoveAll (routine => routine.owner == owner && routine.name == name);
 		}
 		internal static IEnumerator DestroyAfter (Object obj, float t){
 
