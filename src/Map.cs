@@ -54,7 +54,7 @@ public class Map : MonoBehaviour {
 		createItemScore = DataControl.Score;
 		// Integer division, so the level tier carries on from a resumed score: startScore 47 with
 		// interval 10 gives createLevelCount 4.
-		createLevelCount = (int)startScore / (int)createLevelIntervalX;
+		createLevelCount = startScore / (int)createLevelIntervalX;
 	}
 
 	private void Start(){
@@ -156,7 +156,7 @@ public class Map : MonoBehaviour {
 		
 		// Tier rises every repeatLevelCount chunks: createLevelCount 12 with repeat 5 gives tier
 		// 3, capped at maxLevel.
-		int level = (int)(createLevelCount / repeatLevelCount) + 1;
+		int level = createLevelCount / repeatLevelCount + 1;
 		if (level > maxLevel) {
 			return maxLevel;
 		}
@@ -221,7 +221,7 @@ public class Map : MonoBehaviour {
 		com.moveInterval = 3f;
 		// A stone jumps forward by the whole row length, six stones of 1 unit, so the row stays
 		// contiguous after recycling.
-		com.movePosition = (float)stoneIntervalX*stoneCount;
+		com.movePosition = stoneIntervalX*stoneCount;
 		com.resultDelegateObj = MoveStone;//石が移動後に呼ばれる
 		stoneList.Add(obj);
 	}
@@ -303,7 +303,7 @@ public class Map : MonoBehaviour {
 		obj.transform.position = pos;
 		com.moveRate = 0;
 		com.moveInterval = mapIntervalX;
-		com.movePosition = (float)mapIntervalX*mapBottomCount;
+		com.movePosition = mapIntervalX*mapBottomCount;
 	}
 
 	public void MakeFrontWater(Vector3 pos){
@@ -313,7 +313,7 @@ public class Map : MonoBehaviour {
 		obj.transform.position = pos;
 		com.moveRate = 0;
 		com.moveInterval = mapIntervalX;
-		com.movePosition = (float)mapIntervalX*mapBottomCount;
+		com.movePosition = mapIntervalX*mapBottomCount;
 	}
 
 	public void MakeBottomWater(Vector3 pos){
@@ -323,7 +323,7 @@ public class Map : MonoBehaviour {
 		obj.transform.position = pos;
 		com.moveRate = 0;
 		com.moveInterval = mapIntervalX;
-		com.movePosition = (float)mapIntervalX*mapBottomCount;
+		com.movePosition = mapIntervalX*mapBottomCount;
 		// The sprite is re-randomised each time the strip wraps forward.
 		com.resultDelegateObj = SetBottomWaterSprite;
 		SetBottomWaterSprite (obj);
@@ -332,7 +332,7 @@ public class Map : MonoBehaviour {
 		
 		SpriteRenderer spr = obj.GetComponent<SpriteRenderer> ();
 		StringBuilder strBuilder = new StringBuilder();
-		strBuilder.AppendFormat ("Game/waterbottom_{0}",(int)Random.Range(0,2));
+		strBuilder.AppendFormat ("Game/waterbottom_{0}",Random.Range(0,2));
 		spr.sprite = Factory.CreateSprite(strBuilder.ToString ());
 	}
 	public void MakeBottom(Vector3 pos){
@@ -344,6 +344,6 @@ public class Map : MonoBehaviour {
 		// in world space.
 		com.moveRate = 0.4f;
 		com.moveInterval = mapIntervalX;
-		com.movePosition = (float)mapIntervalX*mapBottomCount;
+		com.movePosition = mapIntervalX*mapBottomCount;
 	}
 }

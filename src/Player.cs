@@ -355,7 +355,7 @@ public class Player : MonoBehaviour {
 
 		// Speed rises addSpeed per speedUpScore points: score 45 gives 0.1 + 4*0.02 = 0.18, capped
 		// at endSpeed.
-		speed = startSpeed + (int)(score / speedUpScore) * addSpeed;
+		speed = startSpeed + score / speedUpScore * addSpeed;
 		if (endSpeed < speed) {
 			speed = endSpeed;
 		}
