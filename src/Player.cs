@@ -34,11 +34,6 @@ public class Player : MonoBehaviour {
 	private bool isUseItem;
 	private bool isMoveCamera;
 	private bool isPush = false;
-	/// <summary>
-	/// Static shared fields, unused in this file.
-	/// </summary>
-	private static Dictionary<string,int> hc = null;
-	private static Dictionary<string,int> hd = null;
 
 	public float shootVelocity = 250f;
 	public float kickPlayerForce = 50f;
