@@ -8,8 +8,8 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of the design's list, each through the scene the example loads (seed 4: the
-/// first landing drops an item at x 20).
+/// One test a job, each through the scene the example loads (seed 4: the first landing drops an
+/// item at x 20).
 /// </summary>
 public class GameTests {
 
